@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class ButtonMovement : MonoBehaviour {
+
+    //Behaviours
+ 
+    public ButtonBehaviour buttunBehaviour;
+
+
+
+    private int tempo;
+
+    //Scripts
+    private SpawnerScript spawnerScript;
+
+    //Objects
+    private GameObject spawnerObject;
+
+    void Start () {
+        //Finding the objects
+        //Taking the scripts of the objects
+        spawnerObject = GameObject.FindGameObjectWithTag("Spawner");
+        spawnerScript = spawnerObject.GetComponent<SpawnerScript>();
+        //Getting the tempo artificially
+        tempo = spawnerScript.tempo;
+    }
+	
+
+	void LateUpdate () {
+
+        //When touches
+        if (buttunBehaviour.ButtonInput() == true)
+        {
+            transform.Rotate((new Vector3(0, 0, 1))*360f / (60f/tempo) * Time.deltaTime);
+
+        }
+        
+	}
+}

@@ -1,0 +1,18 @@
+using GooglePlayGames.BasicApi;
+using GooglePlayGames.BasicApi.Events;
+
+namespace Com.Google.Android.Gms.Common.Api
+{
+    public interface Result
+    {
+        Status getStatus();
+    }
+}
+
+namespace Com.Google.Android.Gms.Common.Api
+{
+    public interface ResultCallback<R> where R : Result
+    {
+        void onResult(R arg_Result_1);
+    }
+}
