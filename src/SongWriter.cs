@@ -112,7 +112,7 @@ public class SongWriter : MonoBehaviour {
 
     void Write(string text) {
         if (songName != null) {
-            File.AppendAllText("C:/Users/pelnemex/Desktop/Violin_Hero/Assets/Resources/" + songName + ".txt", text);
+            File.AppendAllText(Application.dataPath + "/Resources/" + songName + ".txt", text);
         }
     }
 }
