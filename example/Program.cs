@@ -40,13 +40,16 @@ public static class Program
         }
     }
 
+    static double unrun;
+
     static void Do(string[] word)
     {
         switch (word.FirstOrDefault())
         {
             case null: break;
             case "wait":
-                for (int i = (int)Math.Round(Number(word[1]) / Host.FrameTime); i > 0 && !Host.QuitRequested; i--) Host.Frame();
+                // Time left over from one wait is carried into the next, so that waits add up exactly.
+                for (unrun += Number(word[1]); unrun >= Host.FrameTime / 2 && !Host.QuitRequested; unrun -= Host.FrameTime) Host.Frame();
                 break;
             case "click": Active<Button>(word[1]).onClick.Invoke(); break;
             case "set":
@@ -221,15 +224,34 @@ public static class Program
 
     static void GameScene()
     {
-        ManagerScript game = Obj("GameManager", tag: "GameManager").AddComponent<ManagerScript>();
-        game.waitBeforeMusicInSeconds = Songs.Select(s => 1.0).ToArray();
-
         GameObject cameraObject = Obj("MainCamera", tag: "MainCamera");
         cameraObject.transform.position = new Vector3(0, 0.5f, 0);
-        game.mainCamera = cameraObject.AddComponent<Camera>();
+        Camera camera = cameraObject.AddComponent<Camera>();
         CameraMovement movement = cameraObject.AddComponent<CameraMovement>();
-
         GameObject hud = Obj("HUD", cameraObject);
+
+        // The lane buttons ride below the camera on the notes' path; each one's touch collider lies
+        // ahead of it and below the path, where a touch's ray meets it first. They start before the
+        // game manager, which asks them for input on its first pass.
+        movement.buttonBehaviour = new ButtonBehaviour[4];
+        for (int lane = 0; lane < 4; lane++)
+        {
+            GameObject button = Obj("Lane_" + "ABCD"[lane], cameraObject, lane == 0 ? "Button" : "Untagged");
+            button.transform.localPosition = new Vector3(LaneX[lane], -0.5f, 0);
+            ButtonBehaviour behaviour = movement.buttonBehaviour[lane] = button.AddComponent<ButtonBehaviour>();
+            behaviour.captureRange = 0.1f;
+            Box(button, new Vector3(0.18f, 0.2f, 0.2f), true);
+            button.AddComponent<ButtonMovement>().buttunBehaviour = behaviour;
+            Obj("Ring", button);
+            GameObject touch = Obj("TouchArea", button);
+            touch.transform.localPosition = new Vector3(0, -0.175f, 2);
+            Box(touch, new Vector3(0.18f, 0.25f, 1), false);
+        }
+
+        ManagerScript game = Obj("GameManager", tag: "GameManager").AddComponent<ManagerScript>();
+        game.waitBeforeMusicInSeconds = Songs.Select(s => 1.0).ToArray();
+        game.mainCamera = camera;
+        game.buttonBehaviour = movement.buttonBehaviour;
         game.score = Label(Obj("Score", hud), "0");
         game.combo = Label(Obj("Combo", hud), "");
         game.failBar = Obj("FailBar", hud).AddComponent<Image>();
@@ -253,23 +275,6 @@ public static class Program
         GameObject tutorial = Obj("Tutorial", hud, active: false);
         Label(Obj("TutorialImage", tutorial), "");
         Label(Obj("TutorialText", tutorial), "");
-
-        // The lane buttons ride below the camera on the notes' path; each one's touch collider lies
-        // ahead of it and below the path, where a touch's ray meets it first.
-        game.buttonBehaviour = movement.buttonBehaviour = new ButtonBehaviour[4];
-        for (int lane = 0; lane < 4; lane++)
-        {
-            GameObject button = Obj("Lane_" + "ABCD"[lane], cameraObject, lane == 0 ? "Button" : "Untagged");
-            button.transform.localPosition = new Vector3(LaneX[lane], -0.5f, 0);
-            ButtonBehaviour behaviour = game.buttonBehaviour[lane] = button.AddComponent<ButtonBehaviour>();
-            behaviour.captureRange = 0.1f;
-            Box(button, new Vector3(0.18f, 0.2f, 0.2f), true);
-            button.AddComponent<ButtonMovement>().buttunBehaviour = behaviour;
-            Obj("Ring", button);
-            GameObject touch = Obj("TouchArea", button);
-            touch.transform.localPosition = new Vector3(0, -0.175f, 2);
-            Box(touch, new Vector3(0.18f, 0.25f, 1), false);
-        }
 
         SpawnerScript spawner = game.spawnerScript = Obj("Spawner", tag: "Spawner").AddComponent<SpawnerScript>();
         spawner.managerScript = game;

@@ -13,7 +13,7 @@ static class Play
 {
     // The screen x that touches each lane, at screen y 480 (see README.md).
     public static readonly int[] Lane = { 278, 453, 627, 802 };
-    const string CanonLanes = "ABCDDCBAACBDABCDDCBAACBD";
+    const string CanonLanes = "ABCDDCBAACBDABCDDCBAACBDABCDDCBAACBD";
     public static StringWriter Log = new StringWriter();
 
     public static void Start(string scene = "Splash", params string[] args)
@@ -49,17 +49,17 @@ static class Play
         Run("wait 1.1");
     }
 
-    /// <summary>Opens the song list and plays song number; a scored run or a practice run.</summary>
+    /// <summary>Opens the song list, reads its tutorial and plays song number, in a scored or a practice run.</summary>
     public static void Song(int number, bool scored)
     {
         Menu();
         PlayerPrefs.SetFloat("CoinMode", scored ? 1 : 0);
-        Run($"click Play\nwait 0.1\nclick Song_{number}\nwait 0.05");
+        Run($"click Play\nwait 3.1\nclick Song_{number}\nwait 0.05");
     }
 
     /// <summary>The commands that hold each lane of Canon's first notes as they reach the buttons.</summary>
-    public static string Notes(int count) => "wait 3.7\n" + string.Concat(CanonLanes.Take(count).Select(lane =>
-        $"touch {Lane[lane - 'A']} 480\nwait 0.7\nlift\nwait 0.08\n"));
+    public static string Notes(int count) => "wait 3.84\n" + string.Concat(CanonLanes.Take(count).Select(lane =>
+        $"touch {Lane[lane - 'A']} 480\nwait 0.47\nlift\nwait 0.155\n"));
 
     public static T Get<T>(string name) =>
         Host.ActiveObjects.Where(o => o.name == name).Select(o => o.GetComponent<T>()).First(c => c != null);
