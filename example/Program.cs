@@ -230,9 +230,10 @@ public static class Program
         CameraMovement movement = cameraObject.AddComponent<CameraMovement>();
         GameObject hud = Obj("HUD", cameraObject);
 
-        // The lane buttons ride below the camera on the notes' path; each one's touch collider lies
-        // ahead of it and below the path, where a touch's ray meets it first. They start before the
-        // game manager, which asks them for input on its first pass.
+        // The lane buttons ride below the camera on the notes' path. Each one's touch collider lies ahead
+        // of it, reaching from below the path to just above the notes' heads, so that a touch's ray meets
+        // it before any note. The buttons start before the game manager, which asks them for input on
+        // its first pass.
         movement.buttonBehaviour = new ButtonBehaviour[4];
         for (int lane = 0; lane < 4; lane++)
         {
@@ -244,8 +245,8 @@ public static class Program
             button.AddComponent<ButtonMovement>().buttunBehaviour = behaviour;
             Obj("Ring", button);
             GameObject touch = Obj("TouchArea", button);
-            touch.transform.localPosition = new Vector3(0, -0.175f, 2);
-            Box(touch, new Vector3(0.18f, 0.25f, 1), false);
+            touch.transform.localPosition = new Vector3(0, -0.125f, 2);
+            Box(touch, new Vector3(0.18f, 0.35f, 1), false);
         }
 
         ManagerScript game = Obj("GameManager", tag: "GameManager").AddComponent<ManagerScript>();

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -37,11 +38,23 @@ public class GameTests
     }
 
     [Fact]
+    public void TheComboStopsAtEighty()
+    {
+        string chart = Path.Combine(Application.dataPath, "Resources", "Long.txt");
+        File.WriteAllText(chart, "Long\nTempo: 120\n" + string.Join("\n", Enumerable.Range(0, 90).Select(i => $"A {2 + 0.2 * i} 1")));
+        Menu();
+        Get<Manager_NotDestroyed>("Manager_ND").songNames = new[] { "Long" };
+        Run("click Play\nwait 3.1\nclick Song_1\nwait 0.05\ntouch 220 480\nwait 30");
+        File.Delete(chart);
+        Assert.Equal("79x", Text("Combo"));
+    }
+
+    [Fact]
     public void ATouchAwayFromNotesIsTooEarlyAndCostsOne()
     {
         Song(1, scored: true);
         // Seven frames of touch meet one pass of the fail bar's loop.
-        Run("wait 1\ntouch 278 480\nwait 0.1167\nlift");
+        Run("wait 1\ntouch 220 480\nwait 0.1167\nlift");
         Assert.True(Shown("TooEarly"));
         Run("wait 0.5");
         Assert.Contains("\n50.05\n49\n49.05\n49.1\n", Log.ToString());
@@ -53,7 +66,7 @@ public class GameTests
     {
         Menu();
         PlayerPrefs.SetFloat("CoinMode", 1);
-        Run("click Play\nwait 0.1\nclick Song_1\ntouch 278 480\nwait 0.3");
+        Run("click Play\nwait 0.1\nclick Song_1\ntouch 220 480\nwait 0.3");
         Assert.Equal("Menu", Scene);
     }
 
@@ -66,7 +79,7 @@ public class GameTests
         Assert.False(Song().isPlaying);
         Assert.True(Shown("PracticeMode"));
         Assert.False(Shown("FailBar"));
-        Run("touch 278 480\nwait 0.3");
+        Run("touch 220 480\nwait 0.3");
         Assert.True(Song().isPlaying);
         Assert.True(int.Parse(Text("Score")) > 0);
         Run("lift\nwait 1");

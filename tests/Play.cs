@@ -12,7 +12,7 @@ using Xunit;
 static class Play
 {
     // The screen x that touches each lane, at screen y 480 (see README.md).
-    public static readonly int[] Lane = { 278, 453, 627, 802 };
+    public static readonly int[] Lane = { 220, 433, 647, 860 };
     const string CanonLanes = "ABCDDCBAACBDABCDDCBAACBDABCDDCBAACBD";
     public static StringWriter Log = new StringWriter();
 
