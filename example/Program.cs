@@ -33,7 +33,7 @@ public static class Program
             {
                 Do(word);
             }
-            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
+            catch (Exception e)
             {
                 Console.WriteLine("cannot do '" + line + "': " + e.Message);
             }
@@ -56,7 +56,8 @@ public static class Program
                 GameObject o = Active<Component>(word[1]).gameObject;
                 if (o.GetComponent<Toggle>() is Toggle toggle) toggle.isOn = word[2] == "on";
                 else if (o.GetComponent<Slider>() is Slider slider) slider.value = Number(word[2]);
-                else o.GetComponent<Scrollbar>().value = Number(word[2]);
+                else if (o.GetComponent<Scrollbar>() is Scrollbar bar) bar.value = Number(word[2]);
+                else throw new ArgumentException(word[1] + " has no value to set");
                 break;
             case "touch": UnityEngine.Input.Press(new Vector2(Number(word[1]), Number(word[2]))); break;
             case "lift": UnityEngine.Input.Lift(); break;
@@ -109,7 +110,7 @@ public static class Program
         return o;
     }
 
-    static T Clip<T>(string name) where T : UnityEngine.Object => (T)Resources.Load(name, typeof(T));
+    static AudioClip Clip(string name) => (AudioClip)Resources.Load(name, typeof(AudioClip));
 
     static Menu_Manager MenuManager()
     {
@@ -132,7 +133,7 @@ public static class Program
         Host.Scenes["SongWriter"] = () =>
         {
             GameObject o = Obj("SongWriter");
-            o.AddComponent<AudioSource>().clip = Clip<AudioClip>(Songs[0]);
+            o.AddComponent<AudioSource>().clip = Clip(Songs[0]);
             SongWriter writer = o.AddComponent<SongWriter>();
             writer.GetNameOfTheSong(args.ElementAtOrDefault(1));
             writer.TempoOfTheSong(args.ElementAtOrDefault(2));
@@ -150,7 +151,7 @@ public static class Program
         o.AddComponent<TutorialScript>();
         Obj("SongSecondTrack", o).AddComponent<AudioSource>();
         AudioSource music = Obj("MenuMusic", o).AddComponent<AudioSource>();
-        music.clip = Clip<AudioClip>("MenuMusic");
+        music.clip = Clip("MenuMusic");
         music.loop = true;
     }
 

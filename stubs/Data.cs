@@ -45,7 +45,7 @@ namespace UnityEngine
         public string text;
     }
 
-    public enum AudioDataLoadState { Unloaded, Loading, Loaded, Failed }
+    public enum AudioDataLoadState { Unloaded, Loaded }
 
     public class AudioClip : Object
     {
@@ -117,7 +117,7 @@ namespace UnityEngine
 
     public enum KeyCode { None, Escape, H, J, K, L }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Stationary }
 
     public struct Touch
     {
