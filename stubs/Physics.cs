@@ -84,19 +84,29 @@ namespace UnityEngine
         public Vector3 size = new Vector3(1, 1, 1);
         public bool isTrigger;
 
-        Vector3 Min => transform.position + center - Half;
-        Vector3 Max => transform.position + center + Half;
-        Vector3 Half => new Vector3(size.x * transform.localScale.x, size.y * transform.localScale.y, size.z * transform.localScale.z) / 2;
+        // The world box: position + center, size scaled by the object's localScale; worked out once a query.
+        (float[] min, float[] max) Bounds()
+        {
+            Vector3 c = transform.position + center, s = transform.localScale;
+            Vector3 half = new Vector3(size.x * s.x, size.y * s.y, size.z * s.z) / 2, min = c - half, max = c + half;
+            return (new[] { min.x, min.y, min.z }, new[] { max.x, max.y, max.z });
+        }
 
-        internal bool Overlaps(BoxCollider o) =>
-            Min.x <= o.Max.x && o.Min.x <= Max.x && Min.y <= o.Max.y && o.Min.y <= Max.y && Min.z <= o.Max.z && o.Min.z <= Max.z;
+        internal bool Overlaps(BoxCollider o)
+        {
+            var (min, max) = Bounds();
+            var (otherMin, otherMax) = o.Bounds();
+            for (int i = 0; i < 3; i++)
+                if (min[i] > otherMax[i] || otherMin[i] > max[i]) return false;
+            return true;
+        }
 
         // The distance at which the ray enters the box, or infinity when it misses it.
         internal float Enter(Ray ray)
         {
             float near = 0, far = float.PositiveInfinity;
             float[] origin = { ray.origin.x, ray.origin.y, ray.origin.z }, dir = { ray.direction.x, ray.direction.y, ray.direction.z };
-            float[] min = { Min.x, Min.y, Min.z }, max = { Max.x, Max.y, Max.z };
+            var (min, max) = Bounds();
             for (int i = 0; i < 3; i++)
             {
                 if (dir[i] == 0)
@@ -118,8 +128,8 @@ namespace UnityEngine
         {
             hit = new RaycastHit { distance = float.PositiveInfinity };
             foreach (GameObject o in Host.ActiveObjects)
-                if (o.GetComponent<BoxCollider>() is BoxCollider box && box.Enter(ray) < hit.distance)
-                    hit = new RaycastHit { transform = o.transform, distance = box.Enter(ray) };
+                if (o.GetComponent<BoxCollider>() is BoxCollider box && box.Enter(ray) is float distance && distance < hit.distance)
+                    hit = new RaycastHit { transform = o.transform, distance = distance };
             return hit.transform != null;
         }
     }
