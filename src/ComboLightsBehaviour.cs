@@ -20,7 +20,7 @@ public class ComboLightsBehaviour : MonoBehaviour {
     public void SetComboCount(int newCount)
     {
         comboCount = newCount;
-        comboStage = comboCount / 8;
+        comboStage = Mathf.Min(comboCount / 8, bonusFlareObjects.Length);
         ManageComboEffects();
     }
     private void ManageComboEffects()

@@ -1,6 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using System;
+using System.Globalization;
 using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -125,7 +126,7 @@ public class ManagerScript : MonoBehaviour
                         totalScore = totalScore + score[0];
                     }
                 }
-            // Combo() always returns numberOfCombo (0..80), so the shown multiplier is one less.
+            // Combo() returns numberOfCombo (0..80), but at least 1, so the shown multiplier is one less.
             // Each call can also advance count, so the number of calls per frame matters.
             int comboNumbers = Combo() - 1;
             if (comboNumbers > 0)
@@ -264,10 +265,10 @@ public class ManagerScript : MonoBehaviour
     private int Combo()
     {
         int combo = 1;
-        if (count < totalNumberOfNotes)
+        if (count <= totalNumberOfNotes)
         {
             // The next note is reached when the first button's z passes its stored z. count stops
-            // at totalNumberOfNotes.
+            // at totalNumberOfNotes + 1, once the last note is passed.
             if(buttonBehaviour[0].transform.position.z >= ReadSpesificPositions(count))
             {
                 count = count + 1;
@@ -282,7 +283,7 @@ public class ManagerScript : MonoBehaviour
         {
             numberOfCombo = 80;
         }
-        if(numberOfCombo != 1 || numberOfCombo != 0)
+        if(numberOfCombo != 1 && numberOfCombo != 0)
         {
             combo = numberOfCombo;
         }
@@ -343,7 +344,7 @@ public class ManagerScript : MonoBehaviour
         string walk;
         string[] other;
 
-        string[] textLines = musicFile.text.Split("\n"[0]);
+        string[] textLines = musicFile.text.TrimEnd().Split("\n"[0]);
         totalNumberOfNotes = textLines.Length-2;
         positionZOfObject = new float[textLines.Length];
         for (int i = 1; i < textLines.Length - 1; i++)
@@ -353,12 +354,13 @@ public class ManagerScript : MonoBehaviour
 
             // The second space-separated field is the note's z, shifted by the lead-in distance
             // wait × 0.32 × tempo / 60. With a 2 s wait at tempo 120 the shift is 1.28.
-            positionZOfObject[i] = float.Parse(other[1]) + ((float)waitBeforeMusicInSeconds[manager_ND.levelNumber - 1]) * 0.32f * spawnerScript.tempo / 60;
+            positionZOfObject[i] = float.Parse(other[1], CultureInfo.InvariantCulture) + ((float)waitBeforeMusicInSeconds[manager_ND.levelNumber - 1]) * 0.32f * spawnerScript.tempo / 60;
         }
     }
     public float ReadSpesificPositions(int noteNumber)
     {
-        return positionZOfObject[noteNumber];
+        // count passes the last note once it is reached; it still reads the last note's z.
+        return positionZOfObject[Mathf.Min(noteNumber, totalNumberOfNotes)];
     }
     void EndTheGame(string stage)
     {

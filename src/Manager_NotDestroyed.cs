@@ -116,8 +116,8 @@ public class Manager_NotDestroyed : MonoBehaviour {
 	}
 		
 	void Start () {
-		PlayerPrefs.SetFloat ("VolumeMax", 1);
-		PlayerPrefs.SetInt ("MuteIsOn", 1);
+		PlayerPrefs.SetFloat ("VolumeMax", PlayerPrefs.GetFloat ("VolumeMax", 1));
+		PlayerPrefs.SetInt ("MuteIsOn", PlayerPrefs.GetInt ("MuteIsOn", 1));
 		if (PlayerPrefs.GetFloat ("This is the first time the game started", 0) == 0) {
 			PlayerPrefs.SetFloat ("CoinMode", 0);
 			PlayerPrefs.SetFloat ("This is the first time the game started", 1);

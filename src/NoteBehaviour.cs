@@ -31,7 +31,7 @@ public class NoteBehaviour : MonoBehaviour {
         firstSizeOfTail = noteTail.localScale.z;
     }
     void Update() {
-        if (buttonBehaviour.transform.position.z >= transform.position.z + 0.045f && headRenderer.material != materialsToSwitch[1]) {
+        if (buttonBehaviour.transform.position.z >= transform.position.z + 0.045f && headRenderer.sharedMaterial != materialsToSwitch[1]) {
             headRenderer.material = materialsToSwitch[1];
             tailRenderer.material = materialsToSwitch[1];
         }

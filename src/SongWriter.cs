@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.IO;
+using System.Globalization;
 
 public class SongWriter : MonoBehaviour {
 
@@ -31,7 +32,7 @@ public class SongWriter : MonoBehaviour {
 
                 name = true;
             }
-            if (tempo != null && temp == false) {
+            if (tempo != null && temp == false && name) {
                 Write("\nTempo: " + tempo);
                 temp = true;
             }
@@ -71,7 +72,7 @@ public class SongWriter : MonoBehaviour {
             timeButtonReleased = Time.timeSinceLevelLoad;
             Write("\nA");
             position = ((timeButtonPressed[0] - theTimeBeginPressed) * ((0.32f * float.Parse(tempo)) / 60) + 7);
-            Write(" " + position);
+            Write(" " + position.ToString(CultureInfo.InvariantCulture));
             length = (int)Mathf.Round((timeButtonReleased - timeButtonPressed[0]) * 32 * float.Parse(tempo) / 60);
             Write(" " + length);
         }
@@ -82,7 +83,7 @@ public class SongWriter : MonoBehaviour {
             timeButtonReleased = Time.timeSinceLevelLoad;
             Write("\nB");
             position = ((timeButtonPressed[1] - theTimeBeginPressed) * ((0.32f * float.Parse(tempo)) / 60) + 7);
-            Write(" " + position);
+            Write(" " + position.ToString(CultureInfo.InvariantCulture));
             length = (int)Mathf.Round((timeButtonReleased - timeButtonPressed[1]) * 32 * float.Parse(tempo) / 60);
             Write(" " + length);
         }
@@ -93,7 +94,7 @@ public class SongWriter : MonoBehaviour {
             timeButtonReleased = Time.timeSinceLevelLoad;
             Write("\nC");
             position = ((timeButtonPressed[2] - theTimeBeginPressed) * ((0.32f * float.Parse(tempo)) / 60) + 7);
-            Write(" " + position);
+            Write(" " + position.ToString(CultureInfo.InvariantCulture));
             length = (int)Mathf.Round((timeButtonReleased - timeButtonPressed[2]) * 32 * float.Parse(tempo) / 60);
             Write(" " + length);
         }
@@ -104,7 +105,7 @@ public class SongWriter : MonoBehaviour {
             timeButtonReleased = Time.timeSinceLevelLoad;
             Write("\nD");
             position = ((timeButtonPressed[3] - theTimeBeginPressed) * ((0.32f * float.Parse(tempo)) / 60) + 7);
-            Write(" " + position);
+            Write(" " + position.ToString(CultureInfo.InvariantCulture));
             length = (int)Mathf.Round((timeButtonReleased - timeButtonPressed[3]) * 32 * float.Parse(tempo) / 60);
             Write(" " + length);
         }

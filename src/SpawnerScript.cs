@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class Note {
     public float startPosition;
@@ -101,7 +102,7 @@ public class SpawnerScript : MonoBehaviour {
 
     public IEnumerator ReadNotes() {
         musicFile = (TextAsset)Resources.Load(musicFileName, typeof(TextAsset));
-        string[] textOfAssetLines = musicFile.text.Split("\n"[0]);
+        string[] textOfAssetLines = musicFile.text.TrimEnd().Split("\n"[0]);
 
         nameOfMusic = textOfAssetLines[0];
 
@@ -113,7 +114,7 @@ public class SpawnerScript : MonoBehaviour {
             line = textOfAssetLines[i];
             string[] termsOnALine = textOfAssetLines[i].Split(" "[0]);
             string button = termsOnALine[0];
-            float position = float.Parse(termsOnALine[1]);
+            float position = float.Parse(termsOnALine[1], CultureInfo.InvariantCulture);
             int length = int.Parse(termsOnALine[2]);
 
             if (button == "A") {

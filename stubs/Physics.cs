@@ -39,6 +39,7 @@ namespace UnityEngine
         public static float Log(float f, float p) => (float)Math.Log(f, p);
         public static float Exp(float power) => (float)Math.Exp(power);
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
+        public static int Min(int a, int b) => Math.Min(a, b);
     }
 
     public class Material : Object { }
@@ -46,6 +47,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public Material material;
+        public Material sharedMaterial => material;
     }
 
     public struct Ray

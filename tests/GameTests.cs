@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -22,6 +23,18 @@ public class GameTests
         Assert.True(Get<Transform>("Lane_D").eulerAngles.z > 0);
         Assert.Equal(12 / 36f, Get<ManagerScript>("GameManager").GetLevelProgress(), 3);
         Assert.Equal(2.64f + 12 * 0.4f - 0.18f, Get<Transform>("MainCamera").position.z, 1);
+    }
+
+    [Fact]
+    public void ADeviceThatWritesDecimalsWithACommaReadsTheChartsAlike()
+    {
+        AScoredRunCapturesHeldNotesAndDrivesTheEffects();
+        string score = Text("Score");
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try { AScoredRunCapturesHeldNotesAndDrivesTheEffects(); }
+        finally { CultureInfo.CurrentCulture = culture; }
+        Assert.Equal(score, Text("Score"));
     }
 
     [Fact]
@@ -111,6 +124,7 @@ public class GameTests
         Assert.Equal(100.1f, PlayerPrefs.GetFloat("Fail Bar Percentage_1"), 2);
         Assert.Equal(int.Parse(score), PlayerPrefs.GetInt("High Score_Canon"));
         Assert.Equal(16, PlayerPrefs.GetFloat("CoinsFromLevel_1"));
+        Assert.Equal(1, Get<ManagerScript>("GameManager").GetLevelProgress());
     }
 
     [Fact]

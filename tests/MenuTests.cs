@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -216,8 +217,32 @@ public class MenuTests
         Assert.Equal(4, lines.Length);
         string[] h = lines[2].Split(' '), k = lines[3].Split(' ');
         Assert.Equal(("A", "32", "C", "16"), (h[0], h[2], k[0], k[2]));
-        Assert.Equal(7 + 31 / 60f * 0.64f, float.Parse(h[1]), 3);
+        Assert.Equal(7 + 31 / 60f * 0.64f, float.Parse(h[1], CultureInfo.InvariantCulture), 3);
         Assert.NotNull(Resources.Load("Recorded", typeof(TextAsset)));
+        File.Delete(chart);
+    }
+
+    [Fact]
+    public void TheChartToolWritesDottedDecimalsUnderACommaLocale()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try { TheChartToolWritesANoteLinePerKey(); }
+        finally { CultureInfo.CurrentCulture = culture; }
+    }
+
+    [Fact]
+    public void TheChartToolWritesATempoGivenBeforeTheNameAfterIt()
+    {
+        string chart = Path.Combine(Application.dataPath, "Resources", "Later.txt");
+        File.Delete(chart);
+        Start("SongWriter");
+        SongWriter writer = Get<SongWriter>("SongWriter");
+        writer.TempoOfTheSong("100");
+        Run("wait 0.1");
+        writer.GetNameOfTheSong("Later");
+        Run("wait 0.1");
+        Assert.Equal("Later\nTempo: 100", File.ReadAllText(chart));
         File.Delete(chart);
     }
 }
