@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -30,10 +29,7 @@ public class GameTests
     {
         AScoredRunCapturesHeldNotesAndDrivesTheEffects();
         string score = Text("Score");
-        CultureInfo culture = CultureInfo.CurrentCulture;
-        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-        try { AScoredRunCapturesHeldNotesAndDrivesTheEffects(); }
-        finally { CultureInfo.CurrentCulture = culture; }
+        WithCommaDecimals(AScoredRunCapturesHeldNotesAndDrivesTheEffects);
         Assert.Equal(score, Text("Score"));
     }
 

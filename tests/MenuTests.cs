@@ -225,10 +225,7 @@ public class MenuTests
     [Fact]
     public void TheChartToolWritesDottedDecimalsUnderACommaLocale()
     {
-        CultureInfo culture = CultureInfo.CurrentCulture;
-        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-        try { TheChartToolWritesANoteLinePerKey(); }
-        finally { CultureInfo.CurrentCulture = culture; }
+        WithCommaDecimals(TheChartToolWritesANoteLinePerKey);
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -60,6 +61,15 @@ static class Play
     /// <summary>The commands that hold each lane of Canon's first notes as they reach the buttons.</summary>
     public static string Notes(int count) => "wait 3.84\n" + string.Concat(CanonLanes.Take(count).Select(lane =>
         $"touch {Lane[lane - 'A']} 480\nwait 0.47\nlift\nwait 0.155\n"));
+
+    /// <summary>Runs the steps on a device whose locale writes decimals with a comma.</summary>
+    public static void WithCommaDecimals(Action steps)
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try { steps(); }
+        finally { CultureInfo.CurrentCulture = culture; }
+    }
 
     public static T Get<T>(string name) =>
         Host.ActiveObjects.Where(o => o.name == name).Select(o => o.GetComponent<T>()).First(c => c != null);
