@@ -341,20 +341,18 @@ public class ManagerScript : MonoBehaviour
     private void StorePositionsOfNotes()
     {
         musicFile = (TextAsset)Resources.Load(musicFileName, typeof(TextAsset));
-        string walk;
-        string[] other;
+        string[] terms;
 
         string[] textLines = musicFile.text.TrimEnd().Split("\n"[0]);
         totalNumberOfNotes = textLines.Length-2;
         positionZOfObject = new float[textLines.Length];
         for (int i = 1; i < textLines.Length - 1; i++)
         {
-            walk = textLines[i + 1];
-            other = (textLines[i + 1]).Split(" "[0]);
+            terms = (textLines[i + 1]).Split(" "[0]);
 
             // The second space-separated field is the note's z, shifted by the lead-in distance
             // wait × 0.32 × tempo / 60. With a 2 s wait at tempo 120 the shift is 1.28.
-            positionZOfObject[i] = float.Parse(other[1], CultureInfo.InvariantCulture) + ((float)waitBeforeMusicInSeconds[manager_ND.levelNumber - 1]) * 0.32f * spawnerScript.tempo / 60;
+            positionZOfObject[i] = float.Parse(terms[1], CultureInfo.InvariantCulture) + ((float)waitBeforeMusicInSeconds[manager_ND.levelNumber - 1]) * 0.32f * spawnerScript.tempo / 60;
         }
     }
     public float ReadSpesificPositions(int noteNumber)
@@ -457,7 +455,7 @@ public class ManagerScript : MonoBehaviour
     }
     IEnumerator ScoreBoardOfLevel()
     {
-        float a = 0;
+        float logarithmOfScore = 0;
         while (true)
         {
             if (gameIsCompleted && !scoreBoardIsCompleted)
@@ -468,8 +466,8 @@ public class ManagerScript : MonoBehaviour
                 // The score counts up through e^0, e^1, ... up to ln(score). A score of 1000 shows
                 // 1, 3, 7, 20, 55, 148, 403 and then 1000. A score of 0 gives -infinity, and the
                 // loop is skipped.
-                a = Mathf.Log(totalScore, 2.7182f);
-                for (int i = 0; i <= a; i++)
+                logarithmOfScore = Mathf.Log(totalScore, 2.7182f);
+                for (int i = 0; i <= logarithmOfScore; i++)
                 {
                     currentScore.text = "SCORE\n" + Mathf.Round(Mathf.Exp(i));
                     yield return new WaitForSeconds(0.1f);

@@ -63,11 +63,10 @@ public class NoteBehaviour : MonoBehaviour {
         }
     }
     public float CapturedSize() {
-        float thePlay = firstSizeOfTail - noteTail.localScale.z + 1;
-        GameObject whehterTheTailExist = noteTail.gameObject;
-        if (whehterTheTailExist == null) {
-            thePlay = firstSizeOfTail + 1;
+        float capturedSize = firstSizeOfTail - noteTail.localScale.z + 1;
+        if (noteTail.gameObject == null) {
+            capturedSize = firstSizeOfTail + 1;
         }
-        return thePlay;
+        return capturedSize;
     }
 }

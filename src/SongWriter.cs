@@ -22,19 +22,19 @@ public class SongWriter : MonoBehaviour {
     }
 
     IEnumerator Writer() {
-        bool name = false;
-        bool temp = false;
+        bool nameWritten = false;
+        bool tempoWritten = false;
         timeButtonPressed = new float[4];
         while (true) {
 
-            if (songName != null && name == false) {
+            if (songName != null && nameWritten == false) {
                 Write(songName);
 
-                name = true;
+                nameWritten = true;
             }
-            if (tempo != null && temp == false && name) {
+            if (tempo != null && tempoWritten == false && nameWritten) {
                 Write("\nTempo: " + tempo);
-                temp = true;
+                tempoWritten = true;
             }
 
 
