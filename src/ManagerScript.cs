@@ -78,7 +78,7 @@ public class ManagerScript : MonoBehaviour
         Pause();
         // count starts at 1 and moves past each note as it is reached, so count-1 notes are done.
         // With 100 notes and count 51, progress is 0.5.
-        levelProgress = (float)(count-1)/((float)totalNumberOfNotes);
+        levelProgress = (float)(count-1)/totalNumberOfNotes;
         if (levelProgress > 1)
         {
             levelProgress = 1;
@@ -496,14 +496,11 @@ public class ManagerScript : MonoBehaviour
         {
             PlayerPrefs.SetInt("High Score_" + musicFileName, totalScore);
         }
-        int _score = PlayerPrefs.GetInt("High Score_" + musicFileName, 0);
-
-        return _score;
+        return PlayerPrefs.GetInt("High Score_" + musicFileName, 0);
     }
     int NumberOfCoins()
     {
-        int a = 0;
-        return a;
+        return 0;
     }
     public float GetLevelProgress()
     {

@@ -174,7 +174,7 @@ public class Manager_NotDestroyed : MonoBehaviour {
 	//This function sets the volume of the game.
 	void SetVolume()
 	{
-		float currentVolume = VolumeControl (1);
+		VolumeControl (1);
 	}
 
 	//This function controls the music of the main menu.
@@ -395,11 +395,11 @@ public class Manager_NotDestroyed : MonoBehaviour {
 	{
 		//If the song is a free song, it has this type of calculation of coins.
 		if (levelNumber <= 5) {
-			PlayerPrefs.SetFloat("CoinsFromLevel_" + levelNumber.ToString(), Mathf.Pow ((float)2, (numberOfStars - 3)) * (20 * levelNumber)-4);
+			PlayerPrefs.SetFloat("CoinsFromLevel_" + levelNumber.ToString(), Mathf.Pow (2f, (numberOfStars - 3)) * (20 * levelNumber)-4);
 		}
 		//If the song is not a free song, it has this type of calculation of coins.
 		else if (levelNumber > 5) {
-			PlayerPrefs.SetFloat("CoinsFromLevel_" + levelNumber.ToString(), Mathf.Pow ((float)2, (numberOfStars - 3)) * (40 * levelNumber + 80));
+			PlayerPrefs.SetFloat("CoinsFromLevel_" + levelNumber.ToString(), Mathf.Pow (2f, (numberOfStars - 3)) * (40 * levelNumber + 80));
 		}
 	}
 
