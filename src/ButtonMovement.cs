@@ -31,7 +31,7 @@ public class ButtonMovement : MonoBehaviour {
         //When touches
         if (buttunBehaviour.ButtonInput() == true)
         {
-            transform.Rotate((new Vector3(0, 0, 1))*360f / (60f/tempo) * Time.deltaTime);
+            transform.Rotate(Vector3.forward*360f / (60f/tempo) * Time.deltaTime);
 
         }
         

@@ -246,7 +246,7 @@ public class Manager_NotDestroyed : MonoBehaviour {
 	//This function names all the buttons. The name of each button is different. First the type of them is song then the level is specified after the underline.
 	void SongButtonsNamingTags()
 	{
-		for (int i = 0; i < 20; i++) {
+		for (int i = 0; i < buttonOfSongs.Length; i++) {
 			//Determine how the buttons are named with the letters.
 			songName = "Song_" + (i + 1).ToString ();
 			//Name each button accordingly with the loop counter.
@@ -341,7 +341,7 @@ public class Manager_NotDestroyed : MonoBehaviour {
 		}
 
 		//For the remaining songs which were not enumerated above.
-		for (int i = 10; i < 20; i++) {
+		for (int i = 10; i < buttonOfSongs.Length; i++) {
 			//If we have not bought the song, the colors are adjusted so a clear distinction can be made between purchased and non-purchased songs.
 			if (PlayerPrefs.GetFloat("CostOfLevel_" + (i + 1).ToString(), 0) == 0) {
 				buttonOfSongs [i].GetComponent<Image> ().color = new UnityEngine.Color32 (210, 210, 210, 255);
