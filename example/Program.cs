@@ -70,7 +70,8 @@ public static class Program
 
     static float Number(string word) => float.Parse(word, CultureInfo.InvariantCulture);
 
-    static T Active<T>(string name) =>
+    /// <summary>The named active object's component T.</summary>
+    public static T Active<T>(string name) =>
         Host.ActiveObjects.Where(o => o.name == name).Select(o => o.GetComponent<T>()).FirstOrDefault(c => c != null)
         ?? throw new ArgumentException("nothing active is named " + name);
 

@@ -71,8 +71,7 @@ static class Play
         finally { CultureInfo.CurrentCulture = culture; }
     }
 
-    public static T Get<T>(string name) =>
-        Host.ActiveObjects.Where(o => o.name == name).Select(o => o.GetComponent<T>()).First(c => c != null);
+    public static T Get<T>(string name) => Program.Active<T>(name);
     public static bool Shown(string name) => Host.ActiveObjects.Any(o => o.name == name);
     public static string Text(string name) => Get<Text>(name).text;
     public static bool On(string name) => Get<Toggle>(name).isOn;
